@@ -56,6 +56,12 @@ public abstract class GameTest
 
 	protected GameCellAction[] Cells () => Root.transform.Find("HexBase").GetComponentsInChildren<GameCellAction>(true);
 
+	// Types "." and the digits of a code, on the main keys or on the keypad.
+	protected void TypeCode (string theDigits, bool theKeypad)
+	{
+		foreach (char aKey in "." + theDigits) Play(theKeypad ? "key [" + aKey + "]" : "key " + aKey);
+	}
+
 	// Taps each doll and lets it finish turning.
 	protected void Tap (IEnumerable<int> theCells)
 	{

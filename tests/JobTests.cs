@@ -24,20 +24,20 @@ public class JobTests : GameTest
 	[Fact]
 	public void TappingADollFacingUpRemovesItAndTurnsItsNeighbours ()
 	{
-		int aCell = FacingUp();
 		GameCellAction[] aCells = Cells();
+		int aCell = Game.Board().First(aSquare => aSquare.Facing == 0 && Enumerable.Range(0, 6).All(aDirection => aCells[aSquare.Cell].RefNeighbor(aDirection))).Cell;
 		Dictionary<int, int> aBefore = Game.Board().ToDictionary(aSquare => aSquare.Cell, aSquare => aSquare.Facing);
 		int[] aNeighbours = Enumerable.Range(0, 6).Select(aDirection => Array.IndexOf(aCells, aCells[aCell].RefNeighbor(aDirection))).ToArray();
 		Play("tap " + aCell, "wait 0.1");
 		Assert.Contains("sound DarumaEffect", Printed.ToString());
 		Assert.Contains("fragments 80 at " + aCells[aCell].transform.position + " RGBA(1.00, 0.30, 0.20, 1.00)", Printed.ToString());
 		Assert.DoesNotContain(Game.Board(), aSquare => aSquare.TakesClicks);
-		Assert.Contains(aNeighbours.Where(aNeighbour => aNeighbour >= 0), aNeighbour => Game.Doll(aNeighbour).transform.localEulerAngles.z % 60 > 1);
+		Assert.Contains(aNeighbours, aNeighbour => Game.Doll(aNeighbour).transform.localEulerAngles.z % 60 > 1);
 		Play("wait 0.5");
 		Assert.DoesNotContain(Game.Board(), aSquare => aSquare.Cell == aCell);
 		for (int aDirection = 0; aDirection < 6; aDirection++)
 		{
-			if (aNeighbours[aDirection] >= 0) Assert.Equal((aBefore[aNeighbours[aDirection]] + (aDirection < 3 ? 1 : 5)) % 6, Facing(aNeighbours[aDirection]));
+			Assert.Equal((aBefore[aNeighbours[aDirection]] + (aDirection < 3 ? 1 : 5)) % 6, Facing(aNeighbours[aDirection]));
 		}
 		Assert.Equal("60", Counter());
 		Assert.All(Game.Board(), aSquare => Assert.True(aSquare.TakesClicks));
@@ -63,18 +63,19 @@ public class JobTests : GameTest
 		Play("click 646 34", "wait 1");
 		List<int> aMoves = MovesTo(true);
 		Tap(aMoves.Take(2));
-		Assert.Equal(new[] { "itsTopBtnStyle", "itsBwdBtnStyle", "itsFwdBtnBkPicture", "itsEndBtnBkPicture" }, HistoryButtons());
+		string[] aLatest = HistoryButtons();
+		Assert.Equal(new[] { "itsTopBtnStyle", "itsBwdBtnStyle", "itsFwdBtnBkPicture", "itsEndBtnBkPicture" }, aLatest);
+		Play("click 646 566", "wait 0.5");
+		Assert.Equal("7", Counter());
+		Assert.Equal(new[] { "itsTopBtnBkPicture", "itsBwdBtnBkPicture", "itsFwdBtnStyle", "itsEndBtnStyle" }, HistoryButtons());
+		Play("click 766 566", "wait 0.5");
+		Assert.Equal("5", Counter());
+		Assert.Equal(aLatest, HistoryButtons());
 		Play("click 686 566", "wait 0.3");
 		Assert.Equal("6", Counter());
 		Assert.Equal(0, Facing(aMoves[1]));
 		Assert.Equal(new[] { "itsTopBtnStyle", "itsBwdBtnStyle", "itsFwdBtnStyle", "itsEndBtnStyle" }, HistoryButtons());
-		Play("click 646 566", "wait 0.5");
-		Assert.Equal("7", Counter());
-		Assert.Equal(new[] { "itsTopBtnBkPicture", "itsBwdBtnBkPicture", "itsFwdBtnStyle", "itsEndBtnStyle" }, HistoryButtons());
 		Play("click 726 566", "wait 0.3");
-		Assert.Equal("6", Counter());
-		Assert.DoesNotContain(Game.Board(), aCell => aCell.Cell == aMoves[0]);
-		Play("click 766 566", "wait 0.5");
 		Assert.Equal("5", Counter());
 		Assert.DoesNotContain(Game.Board(), aCell => aCell.Cell == aMoves[1]);
 	}
@@ -216,7 +217,8 @@ public class JobTests : GameTest
 	[Fact]
 	public void SevenDigitKeyUnlocksASecretFaceThatStaysOnceApplied ()
 	{
-		Play("hover 706 120", "wait 0.1", "click 744 112", "wait 1.2", "key .", "key 3", "key 1", "key 4", "key 1", "key 5", "key 9", "key 2");
+		Play("hover 706 120", "wait 0.1", "click 744 112", "wait 1.2");
+		TypeCode("3141592", false);
 		Assert.Contains("sound itsBellSoundClip", Printed.ToString());
 		Play("click 744 112", "click 744 112", "click 744 112", "wait 0.1");
 		Assert.NotNull(Drawn("秘密"));

@@ -31,9 +31,10 @@ public class RuleTests : GameTest
 	[Fact]
 	public void ALeadingZeroOrAWrongCodeUnlocksNothing ()
 	{
+		Start(theFaces => theFaces[5].itsAccessKey = new[] { 314159 });
 		Play("hover 706 120", "wait 0.1", "click 744 112", "wait 1.2");
-		Play("key [.]", "key [0]", "key 0", "key 0", "key 2", "key 7", "key 1", "key 8");
-		Play("key .", "key 3", "key 1", "key 4", "key 1", "key 5", "key 9", "key 3");
+		TypeCode("0314159", true);
+		TypeCode("3141593", false);
 		Assert.DoesNotContain("itsBellSoundClip", Printed.ToString());
 		Play("click 668 112", "click 668 112", "wait 0.1");
 		Assert.NotNull(Drawn("時計"));
@@ -43,7 +44,7 @@ public class RuleTests : GameTest
 	public void ACodeAboveTheMarkUnlocksTheFaceOfItsLastFourDigits ()
 	{
 		Play("hover 706 120", "wait 0.1", "click 744 112", "wait 1.2");
-		Play("key [.]", "key [9]", "key 9", "key 9", "key 2", "key 7", "key 1", "key 8");
+		TypeCode("9992718", true);
 		Assert.Contains("sound itsBellSoundClip", Printed.ToString());
 		Play("click 668 112", "click 668 112", "wait 0.1");
 		Assert.NotNull(Drawn("隠し"));
