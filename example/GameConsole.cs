@@ -104,7 +104,7 @@ public sealed class GameConsole
 		for (int aCell = 0; aCell < itsRoot.transform.Find("HexBase").childCount; aCell++)
 		{
 			DarumaAction aDoll = Doll(aCell);
-			if (aDoll.transform.position.z < itsRoot.transform.position.z && aDoll.GetComponentsInChildren<Renderer>(true).Any(aRenderer => aRenderer.enabled))
+			if (aDoll && aDoll.transform.position.z < itsRoot.transform.position.z && aDoll.GetComponentsInChildren<Renderer>(true).Any(aRenderer => aRenderer.enabled))
 				aBoard.Add((aCell, (int)Math.Round((360 - aDoll.transform.localEulerAngles.z) / 60) % 6, aDoll.GetComponent<Collider>().enabled));
 		}
 		return aBoard;

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ScaleMode { StretchToFill, ScaleAndCrop }
+	public enum ScaleMode { ScaleAndCrop }
 
 	[Serializable]
 	public class GUIStyle
