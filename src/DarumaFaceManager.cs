@@ -576,6 +576,12 @@ public class DarumaFaceManager : MonoBehaviour
 		case 2:
 			if (itsSelectFace != itsCurrentFace)
 			{
+				// A freshly unlocked face applied here becomes permanent too.
+				if (itsAccessTable[itsSelectFace] == 2)
+				{
+					itsAccessTable[itsSelectFace] = 3;
+					this.SetAccessTable(itsAccessTable);
+				}
 				this.ChangeDarumaFace(itsSelectFace);
 			}
 			break;

@@ -48,6 +48,10 @@ public class RuleTests : GameTest
 		Assert.Contains("sound itsBellSoundClip", Printed.ToString());
 		Play("click 668 112", "click 668 112", "wait 0.1");
 		Assert.NotNull(Drawn("隠し"));
+		// Quitting before the choice is applied applies it at close, and it stays.
+		Play("click 54 566", "wait 1");
+		Start();
+		Assert.NotNull(Drawn("隠し"));
 	}
 
 	[Fact]
