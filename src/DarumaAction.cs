@@ -149,7 +149,7 @@ public class DarumaAction : MonoBehaviour {
 					// This picks the shorter way to turn. For example, going from 0 to 2 gives
 					// ((2+9)%6)-3 = 2, so it turns right. Going from 0 to 4 gives -2, so it turns
 					// left. Going from 0 to 3 gives 0, so it also turns left.
-					if (((theDirection - itsDirection + 9) % 6) - 3 != 0) itsPhase = 3;
+					if (((theDirection - itsDirection + 9) % 6) - 3 > 0) itsPhase = 3;
 					else itsPhase = 4;
 					itsDirection = theDirection;
 					StartCoroutine(AnimationSequence());
