@@ -425,7 +425,10 @@ public class DarumaFaceManager : MonoBehaviour
 				{
 					GUI.DrawTexture(new Rect(-64 * itsTransitionDirection * itsTransitionRate, 0, 64, 64), itsTransitionIcon);
 				}
-				itsTransitionRate += 8 * Time.deltaTime;
+				if (Event.current.type == EventType.Repaint)
+				{
+					itsTransitionRate += 8 * Time.deltaTime;
+				}
 			}
 			GUI.EndGroup();
 			GUI.Label(new Rect(0, 68, 92, 20), itsSelectName, itsFaceNameStyle);

@@ -223,7 +223,7 @@ public virtual void OnGUI () {
 		case 4 :
 		case 5 :
 		// 遷移トランジション
-		itsTransferRate += 2*Time.deltaTime;
+		if (Event.current.type == EventType.Repaint) itsTransferRate += 2*Time.deltaTime;
 
 		// Rate rises at 2 per second, so a slide takes about half a second; the negated test also
 		// ends the slide if the rate is NaN.
@@ -278,7 +278,7 @@ public virtual void OnGUI () {
 		case 3 :
 		case 6 :
 		// 直集トランジション
-		itsTransferRate += 5*Time.deltaTime;
+		if (Event.current.type == EventType.Repaint) itsTransferRate += 5*Time.deltaTime;
 
 		// ページ数表示
 		if (!(1<=itsTransferRate)) {

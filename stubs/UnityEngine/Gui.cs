@@ -8,6 +8,15 @@ namespace UnityEngine
 {
 	public enum ScaleMode { ScaleAndCrop }
 
+	public enum EventType { Repaint }
+
+	// The GUI event being handled. OnGUI is called once a frame here, always for the repaint.
+	public class Event
+	{
+		public static readonly Event current = new Event();
+		public EventType type = EventType.Repaint;
+	}
+
 	[Serializable]
 	public class GUIStyle
 	{
